@@ -20,6 +20,10 @@ namespace Dorbedex.DAL
             try 
             {
                 OracleHelper objsql = new OracleHelper();
+                string sql = "update tcrm_usertask t set t.state=" + state + " where t.taskid=" + taskid + " and t.userid=" + userid;
+                if (state == 1) sql = "update tcrm_usertask t set t.state=" + state + ",t.plantime=to_date('" + (date ?? "").Replace("'", "''") + "','yyyy-mm-dd hh24:mi:ss'),t.begintime=sysdate where t.taskid=" + taskid + " and t.userid=" + userid;
+                if (state == 2) sql = "update tcrm_usertask t set t.state=" + state + ",t.endtime=sysdate where t.taskid=" + taskid + " and t.userid=" + userid;  
+                objsql.ExecuteInt(CommandType.Text, sql, null);
                 if (state == 1 || state == 2) 
                 {
                     //task子任务处理情况
@@ -32,10 +36,6 @@ namespace Dorbedex.DAL
                     }
                     objsql.ExecuteInt(CommandType.Text, sql2, null);
                 }
-                string sql = "update tcrm_usertask t set t.state=" + state + " where t.taskid=" + taskid + " and t.userid=" + userid;
-                if (state == 1) sql = "update tcrm_usertask t set t.state=" + state + ",t.plantime=to_date('" + (date ?? "").Replace("'", "''") + "','yyyy-mm-dd hh24:mi:ss'),t.begintime=sysdate where t.taskid=" + taskid + " and t.userid=" + userid;
-                if (state == 2) sql = "update tcrm_usertask t set t.state=" + state + ",t.endtime=sysdate where t.taskid=" + taskid + " and t.userid=" + userid;  
-                objsql.ExecuteInt(CommandType.Text, sql, null);
                 
             }
             catch 
