@@ -28,6 +28,7 @@ namespace Dorbedex.Tests
             Assert.False(File.Exists(Path.Combine(site, "upload", "b.txt")));
             Assert.True(File.Exists(Path.Combine(site, "upload", "c.txt")));
             Assert.Equal("403", Db.Value("select wm_concat(tmes_filesid) from tmes_files"));
+            Directory.Delete(site, true);
         }
     }
 
