@@ -5,8 +5,12 @@ begin
 end;
 /
 create or replace function to_date(x varchar2, f varchar2) return date as
+  d date := str_to_date(x, '%Y-%m-%d %H:%i:%s');
 begin
-  return str_to_date(x, '%Y-%m-%d %H:%i:%s');
+  if d is null and x is not null then
+    signal sqlstate '22008' set message_text = 'ORA-01861: literal does not match format string';
+  end if;
+  return d;
 end;
 /
 create or replace aggregate function wm_concat(x varchar2) return varchar2 as

@@ -27,10 +27,7 @@ namespace Dorbedex.DAL
                 }
                 count++;
             }
-            try{
-                db.ExecuteNonQuery(CommandType.StoredProcedure, procName, parameters);
-            }catch{
-            }
+            db.ExecuteNonQuery(CommandType.StoredProcedure, procName, parameters);
             for (int i = 0; i < parameters.Length; i++)
             {
                 if (parameters[i].Direction == ParameterDirection.Output)

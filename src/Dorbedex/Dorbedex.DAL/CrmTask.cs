@@ -17,29 +17,22 @@ namespace Dorbedex.DAL
         /// <param name="date">日期</param>
         public static void TaskState(int taskid, int userid, int state, string remark, string date) 
         {
-            try 
+            OracleHelper objsql = new OracleHelper();
+            string sql = "update tcrm_usertask t set t.state=" + state + " where t.taskid=" + taskid + " and t.userid=" + userid;
+            if (state == 1) sql = "update tcrm_usertask t set t.state=" + state + ",t.plantime=to_date('" + (date ?? "").Replace("'", "''") + "','yyyy-mm-dd hh24:mi:ss'),t.begintime=sysdate where t.taskid=" + taskid + " and t.userid=" + userid;
+            if (state == 2) sql = "update tcrm_usertask t set t.state=" + state + ",t.endtime=sysdate where t.taskid=" + taskid + " and t.userid=" + userid;  
+            objsql.ExecuteInt(CommandType.Text, sql, null);
+            if (state == 1 || state == 2) 
             {
-                OracleHelper objsql = new OracleHelper();
-                string sql = "update tcrm_usertask t set t.state=" + state + " where t.taskid=" + taskid + " and t.userid=" + userid;
-                if (state == 1) sql = "update tcrm_usertask t set t.state=" + state + ",t.plantime=to_date('" + (date ?? "").Replace("'", "''") + "','yyyy-mm-dd hh24:mi:ss'),t.begintime=sysdate where t.taskid=" + taskid + " and t.userid=" + userid;
-                if (state == 2) sql = "update tcrm_usertask t set t.state=" + state + ",t.endtime=sysdate where t.taskid=" + taskid + " and t.userid=" + userid;  
-                objsql.ExecuteInt(CommandType.Text, sql, null);
-                if (state == 1 || state == 2) 
+                //task子任务处理情况
+                string sql1 = "select count(0) as count,sum(decode(t.state,2,1,0)) as sum from tcrm_usertask t where t.taskid=" + taskid;
+                DataTable dt = objsql.ExecuteTable(CommandType.Text, sql1, null);
+                string sql2 = "update tcrm_task t set t.state=1 where t.tcrm_taskid=" + taskid;//处理中
+                if (dt != null && dt.Rows.Count > 0 && dt.Rows[0][0].ToString()==dt.Rows[0][1].ToString()) 
                 {
-                    //task子任务处理情况
-                    string sql1 = "select count(0) as count,sum(decode(t.state,2,1,0)) as sum from tcrm_usertask t where t.taskid=" + taskid;
-                    DataTable dt = objsql.ExecuteTable(CommandType.Text, sql1, null);
-                    string sql2 = "update tcrm_task t set t.state=1 where t.tcrm_taskid=" + taskid;//处理中
-                    if (dt != null && dt.Rows.Count > 0 && dt.Rows[0][0].ToString()==dt.Rows[0][1].ToString()) 
-                    {
-                        sql2 = "update tcrm_task t set t.state=2 where t.tcrm_taskid=" + taskid;//已处理
-                    }
-                    objsql.ExecuteInt(CommandType.Text, sql2, null);
+                    sql2 = "update tcrm_task t set t.state=2 where t.tcrm_taskid=" + taskid;//已处理
                 }
-                
-            }
-            catch 
-            {
+                objsql.ExecuteInt(CommandType.Text, sql2, null);
             }
         }
         /// <summary>
@@ -107,7 +100,7 @@ namespace Dorbedex.DAL
             }
             else if (dt != null && dt.Rows.Count > 0 && dt.Rows[0][0].ToString() == dt.Rows[0][1].ToString())
             {
-                string sql1 = "update tcrm_task t set t.state=1 where t.tcrm_taskid=" + taskid;//处理中
+                string sql1 = "update tcrm_task t set t.state=2 where t.tcrm_taskid=" + taskid;//已处理
                 objsql.ExecuteInt(CommandType.Text, sql1, null);
             }
             

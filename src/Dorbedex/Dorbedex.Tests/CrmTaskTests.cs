@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Data.Common;
 using Dorbedex.DAL;
 using Xunit;
 
@@ -18,6 +19,7 @@ namespace Dorbedex.Tests
             Assert.Equal(new DateTime(2026, 12, 1, 8, 30, 0), user.Rows[0][1]);
             Assert.NotEqual(DBNull.Value, user.Rows[0][2]);
             Assert.Equal("1", Db.Value("select state from tcrm_task where tcrm_taskid=201"));
+            Assert.ThrowsAny<DbException>(() => CrmTask.TaskState(201, 2, 1, "", "2026-12-32 08:30:00"));
 
             CrmTask.TaskState(201, 1, 2, "", null);
             Assert.Equal("1", Db.Value("select state from tcrm_task where tcrm_taskid=201"));
@@ -58,6 +60,11 @@ namespace Dorbedex.Tests
             CrmTask.UserTaskDel(221, 221);
             CrmTask.UserTaskDel(221, 223);
             Assert.Equal(0, Db.Table("select * from tcrm_task where tcrm_taskid=221").Rows.Count);
+
+            Db.Run("conn", "insert into tcrm_task (tcrm_taskid, state) values (231, 1)",
+                "insert into tcrm_usertask (taskid, userid, state) values (231, 221, 2), (231, 222, 0)");
+            CrmTask.UserTaskDel(231, 222);
+            Assert.Equal("2", Db.Value("select state from tcrm_task where tcrm_taskid=231"));
         }
     }
 }

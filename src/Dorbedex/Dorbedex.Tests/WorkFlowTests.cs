@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Data;
+using System.Data.Common;
 using Dorbedex.DAL;
 using Dorbedex.Entity;
 using Xunit;
@@ -23,6 +24,7 @@ namespace Dorbedex.Tests
             Assert.Equal(0, call.FindValueByName(ents, "iReturn"));
             Assert.Equal(0, call.FindValueByName(ents, "iMissing"));
             Assert.Equal("2", Db.Value("select node from tmes_objflow where objectid=301"));
+            Assert.ThrowsAny<DbException>(() => call.ExecProcedure("PD_NOWORKFLOW", ents));
         }
 
         [Fact]
