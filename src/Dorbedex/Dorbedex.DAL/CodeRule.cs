@@ -24,12 +24,12 @@ namespace Dorbedex.DAL
             int conn_res = 0;
             string objname = CheckIdentifier(_columnname.Split('.')[0]);
             string columnname = CheckIdentifier(_columnname.Split('.')[1]);
-            string repalce_like = "^" + _like_pre + "[[:digit:]]+" + _like_suf;
+            string replace_like = "^" + _like_pre + "[[:digit:]]+" + _like_suf;
             string sql = string.Format(@"select t1.serialnum from (
                                           select to_number(replace(replace(regexp_substr(t.{0},'{4}',1,1),'{2}',''),'{3}','')) serialnum
                                           from {1} t where t.{0} like '{2}%{3}%' and t.flagdelete=0
                                           order by serialnum desc
-                                          ) t1 where rownum<2", columnname, objname, EscapeLiteral(_like_pre), EscapeLiteral(_like_suf), EscapeLiteral(repalce_like));
+                                          ) t1 where rownum<2", columnname, objname, EscapeLiteral(_like_pre), EscapeLiteral(_like_suf), EscapeLiteral(replace_like));
             string[] conns=_connlist.Split(',');
             foreach (string conn in conns)
             {
@@ -77,12 +77,12 @@ namespace Dorbedex.DAL
             CommDB objsql = new CommDB();
             string objname = CheckIdentifier(_columnname.Split('.')[0]);
             string columnname = CheckIdentifier(_columnname.Split('.')[1]);
-            string repalce_like = "^" + _like_pre + "[[:digit:]]+" + _like_suf;
+            string replace_like = "^" + _like_pre + "[[:digit:]]+" + _like_suf;
             string sql = string.Format(@"select t1.serialnum+1 from (
                                           select to_number(replace(replace(regexp_substr(t.{0},'{4}',1,1),'{2}',''),'{3}','')) serialnum
                                           from {1} t where t.{0} like '{2}%{3}%' and t.flagdelete=0
                                           order by serialnum desc
-                                          ) t1 where rownum<2", columnname, objname, EscapeLiteral(_like_pre), EscapeLiteral(_like_suf), EscapeLiteral(repalce_like));
+                                          ) t1 where rownum<2", columnname, objname, EscapeLiteral(_like_pre), EscapeLiteral(_like_suf), EscapeLiteral(replace_like));
             object obj = objsql.ExecuteScalar(CommandType.Text, sql, null);
             if (obj != null)
             {

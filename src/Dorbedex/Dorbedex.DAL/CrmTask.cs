@@ -44,8 +44,8 @@ namespace Dorbedex.DAL
         {
             int objecttype = -1;
             OracleHelper objsql = new OracleHelper();
-            string sql12 = "select t.objecttype,t.objectid from tcrm_task t where t.tcrm_taskid=" + taskid;
-            DataTable dt = objsql.ExecuteTable(CommandType.Text, sql12, null);
+            string sql1 = "select t.objecttype,t.objectid from tcrm_task t where t.tcrm_taskid=" + taskid;
+            DataTable dt = objsql.ExecuteTable(CommandType.Text, sql1, null);
             if (dt != null && dt.Rows.Count > 0 && !string.IsNullOrEmpty(dt.Rows[0][0].ToString())) 
             {
                 int objtype = int.Parse(dt.Rows[0][0].ToString());

@@ -53,9 +53,9 @@ namespace Dorbedex.DAL
             objecpro.ExecProcedure("PD_WORKFLOW", ents);
             if (ents[4].Value.ToString() != "") AutoState = (int)ents[4].Value;
             else AutoState = 0;
-            int reault = (int)ents[5].Value;
+            int result = (int)ents[5].Value;
             Errors = ents[6].Value.ToString();
-            return reault;
+            return result;
         }
         /// <summary>
         /// 自动工作流
@@ -98,9 +98,9 @@ namespace Dorbedex.DAL
             rent.Value = "";
             ents.Add(rent);
             objecpro.ExecProcedure("PD_AUTOWORKFLOW", ents);
-            int reault = (int)ents[3].Value;
+            int result = (int)ents[3].Value;
             Errors = ents[4].Value.ToString();
-            return reault;
+            return result;
         }
     }
 }
