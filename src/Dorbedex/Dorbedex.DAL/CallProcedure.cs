@@ -12,7 +12,7 @@ namespace Dorbedex.DAL
         public void ExecProcedure(String procName, List<ProcedureEnt> ents)
         {
             CommDB db = new CommDB();
-            System.Data.Common.DbParameter[] parameters = new System.Data.Common.DbParameter[ents.Count];
+            DbParameter[] parameters = new DbParameter[ents.Count];
             int count = 0;
             foreach (ProcedureEnt ent in ents)
             {
@@ -32,7 +32,7 @@ namespace Dorbedex.DAL
             {
                 if (parameters[i].Direction == ParameterDirection.Output)
                 {
-                    ents[i].Value = (object)parameters[i].Value;
+                    ents[i].Value = parameters[i].Value;
                 }
             }
         }
@@ -42,7 +42,7 @@ namespace Dorbedex.DAL
             {
                 if (ent.Key == strKey)
                 {
-                    return (object)ent.Value;
+                    return ent.Value;
                 }
             }
             return 0;

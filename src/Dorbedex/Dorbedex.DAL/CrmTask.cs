@@ -82,14 +82,15 @@ namespace Dorbedex.DAL
         {
             OracleHelper objsql = new OracleHelper();
             string sql = "delete from tcrm_usertask t where t.taskid=" + taskid + " and t.userid=" + userid;
-            int result = objsql.ExecuteInt(CommandType.Text, sql, null);
+            objsql.ExecuteInt(CommandType.Text, sql, null);
             //task子任务处理情况
             string sql2 = "select count(0) as count,sum(decode(t.state,2,1,0)) as sum from tcrm_usertask t where t.taskid=" + taskid;
             DataTable dt = objsql.ExecuteTable(CommandType.Text, sql2, null);
             //更新任务人员名单
             if(dt.Rows[0][0].ToString()!="0")
             {
-                string sql3 = "update tcrm_task t set t.username=(select wm_concat(b.username) from tcrm_usertask a \r\n                                      left join tmes_user b on a.userid=b.tmes_userid where a.taskid=" + taskid + ") where t.tcrm_taskid=" + taskid;
+                string sql3 = @"update tcrm_task t set t.username=(select wm_concat(b.username) from tcrm_usertask a 
+                                      left join tmes_user b on a.userid=b.tmes_userid where a.taskid=" + taskid + ") where t.tcrm_taskid=" + taskid;
                 objsql.ExecuteInt(CommandType.Text, sql3, null);
             }
             //用户任务为0，则删除对应的主任务
